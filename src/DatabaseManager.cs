@@ -102,7 +102,7 @@ namespace TalvoLor
                         _retVal = VerificationResult.NewerVersion;
                     else
                     {
-                        UpgradeDatabase(_fDatabaseVersion, fCurrentVersion);
+                        if (UpgradeDatabase(_fDatabaseVersion, fCurrentVersion)) _retVal = VerificationResult.OlderVersionUpgraded;
                     }
                 }
             }
