@@ -129,11 +129,6 @@ namespace System.Data.SqlServerCe
             get { return m_reader.FieldCount; }
         }
 
-        public string GetName(int iOrdinal)
-        {
-            return m_reader.GetName(iOrdinal);
-        }
-
         public bool Read()
         {
             return SqlCeException.Run(() => m_reader.Read());
