@@ -8,7 +8,6 @@ namespace System.Data.SqlServerCe
 {
     public enum ResultSetOptions
     {
-        None,
         Scrollable
     }
 
