@@ -277,6 +277,7 @@ namespace TalvoLor {
                             return GetLocationIdForSiteNameAndLocationName(siteName, sitePath, locationName);
                         } else {
                             System.Windows.Forms.Application.Exit();
+                            return returnId;
                         }
                     }
 
@@ -610,6 +611,8 @@ namespace TalvoLor {
                    // add the tags and counts
 
                    while (sqlDataReader.Read()) {
+                       // values of keywords that have no column (hidden ones) are left out
+                       if (!resultTable.Columns.Contains(sqlDataReader[6].ToString() + " / " + sqlDataReader[7].ToString())) continue;
                        string imageId = sqlDataReader[0].ToString();  // used for comparison only (getting heavy usage)
                        System.Data.DataRow currentRow = null;
                        
@@ -670,6 +673,7 @@ namespace TalvoLor {
                        }
                    } catch (Exception ex) {
                        System.Windows.Forms.MessageBox.Show(ex.Message, "Calbemex");
+                       return false;
                    }
 
                }
@@ -735,7 +739,7 @@ namespace TalvoLor {
                     }
                 }
             } finally {
-                if (connAccessedLocal && System.Data.ConnectionState.Open == conn.State) {
+                if (connAccessedLocal) {
                     conn.Close();
                     conn.Dispose();
                 }
@@ -904,6 +908,7 @@ namespace TalvoLor {
                     }
                     catch (System.Data.SqlServerCe.SqlCeException) {
                     }
+                    throw;
                 } finally {
                     if (!errorHappened) {
                         this.Image_Keyword.AcceptChanges();
@@ -940,7 +945,7 @@ namespace TalvoLor {
             DrawingRow updateRow = this.Drawing.FindBydrawing_id(drawingId);
             if (updateRow != null) {
                 updateRow.line_color = lineColor;
-                updateRow.visible = true;
+                updateRow.visible = isVisible;
                 updateRow.drawing_type_id = 1;
 
             } else {
@@ -948,7 +953,7 @@ namespace TalvoLor {
                 updateRow.drawing_id = System.Guid.NewGuid().ToString();
                 updateRow.site_id = siteId;
                 updateRow.line_color = lineColor;
-                updateRow.visible = true;
+                updateRow.visible = isVisible;
                 updateRow.drawing_type_id = 1;
                 this.Drawing.AddDrawingRow(updateRow);
             }
@@ -967,7 +972,7 @@ namespace TalvoLor {
             if (updateRow != null) {
                 updateRow.line_color = lineColor;
                 updateRow.fill_color = fillColor;
-                updateRow.visible = true;
+                updateRow.visible = isVisible;
                 updateRow.drawing_type_id = 2;
 
             } else {
@@ -976,7 +981,7 @@ namespace TalvoLor {
                 updateRow.site_id = siteId;
                 updateRow.line_color = lineColor;
                 updateRow.fill_color = fillColor;
-                updateRow.visible = true;
+                updateRow.visible = isVisible;
                 updateRow.drawing_type_id = 2;
                 this.Drawing.AddDrawingRow(updateRow);
             }

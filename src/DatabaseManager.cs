@@ -84,11 +84,10 @@ namespace TalvoLor
                 }
                 // The file is treated as invalid when it cannot be opened, when drawing_type is
                 // missing, or when that table has no rows. It is then renamed to a backup and
-                // created again. If creation fails, the result stays Failed.
+                // created again. If the backup or creation fails, the result stays Failed.
                 if (!ValidateDatabase())
                 {
-                    deleteDatabase(this.m_sConnectionString);
-                    if (CreateDatabase(fCurrentVersion))
+                    if (deleteDatabase(this.m_sConnectionString) && CreateDatabase(fCurrentVersion))
                         _retVal = VerificationResult.DatabaseCreated;
                 }
                 else
@@ -139,11 +138,13 @@ namespace TalvoLor
         {
             try
             {
-                SqlCeEngine _sqlCeEngine = new SqlCeEngine(connectionString);
-                // Passing the same string as source and destination upgrades the file where it
-                // lies. Errors are swallowed, so only the later validation shows whether it
-                // worked.
-                _sqlCeEngine.Upgrade(connectionString);
+                using (SqlCeEngine _sqlCeEngine = new SqlCeEngine(connectionString))
+                {
+                    // Passing the same string as source and destination upgrades the file where it
+                    // lies. Errors are swallowed, so only the later validation shows whether it
+                    // worked.
+                    _sqlCeEngine.Upgrade(connectionString);
+                }
             }
             catch (Exception ex)
             {

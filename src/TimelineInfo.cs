@@ -250,7 +250,7 @@ namespace TalvoLor
                 }
                 if (singleLine)
                 {
-                    if (ti.EndDate.Subtract(ti.StartDate).Hours < 3)
+                    if (ti.EndDate.Subtract(ti.StartDate).TotalHours < 3)
                     {
                         returnValue.Add(
                             String.Format(@"{6} eventID=""{7}"" image=""..\images\Blind.png"" start=""{0} "" end=""{1} "" textColor=""#000080"" isDuration=""false"" description=""{3}"" trackNum=""{5}"">{3}<",
@@ -287,11 +287,11 @@ namespace TalvoLor
                            ti.IsDuration.ToString().ToLower(),
                            correctXml(ti.ImageCount.ToString()),
                            num,
-                           ttl,
+                           correctXml(ttl),
                            ti.EventID,
                            markerType));
                 }
-                else if (ti.EndDate.Subtract(ti.StartDate).Hours <= .25)
+                else if (ti.EndDate.Subtract(ti.StartDate).TotalHours <= .25)
                 {
                     returnValue.Add(
                         String.Format(@"{6} eventID=""{7}"" image=""..\images\Blind.png"" icon=""{9}"" color=""{8}"" start=""{0} "" end=""{1} "" textColor=""#000080"" isDuration=""false"" trackNum=""{5}"">{3}<",
@@ -301,7 +301,7 @@ namespace TalvoLor
                             correctXml(ti.ImageCount.ToString()),
                             ti.location,
                             num,
-                            ttl,
+                            correctXml(ttl),
                             ti.EventID,
                             color,
                             markerType));

@@ -193,7 +193,7 @@ namespace TalvoLor.Tests
         }
 
         [Fact]
-        public void SaveAppliedKeywords_FailedTransaction_KeepsTheRowsChanges()
+        public void SaveAppliedKeywords_FailedTransaction_ThrowsAndKeepsTheRowsChanges()
         {
             using (TestDatabase _db = new TestDatabase())
             {
@@ -202,7 +202,7 @@ namespace TalvoLor.Tests
 
                 CalbemexMapViewDataSet _dataSet = new CalbemexMapViewDataSet();
                 _dataSet.Image_Keyword.Rows.Add("ik1", "i2", "k1");
-                _dataSet.SaveAppliedKeywords();
+                Assert.Throws<System.Data.SqlServerCe.SqlCeException>(() => _dataSet.SaveAppliedKeywords());
 
                 Assert.Equal(DataRowState.Added, _dataSet.Image_Keyword.Rows[0].RowState);
                 Assert.Equal("i1", _db.Scalar("SELECT image_id FROM image_keyword"));
@@ -218,6 +218,10 @@ namespace TalvoLor.Tests
                 AddCensusKeyword(_db);
                 ApplyKeyword("ik1", "i1", "kv1", 2);
                 ApplyKeyword("ik2", "i1", "kv2", 3);
+                _db.Scalar("INSERT INTO keyword (keyword_id, name, keyword_type, hidden) VALUES (@p0, @p1, @p2, @p3)", "k2", "Sex", "Categorical Census", true);
+                _db.Scalar("INSERT INTO keyword_possible_value (keyword_possible_value_id, keyword_id, possible_value) VALUES (@p0, @p1, @p2)", "kv3", "k2", "Male");
+                _db.Scalar("INSERT INTO image_keyword (image_keyword_id, image_id, keyword_id) VALUES (@p0, @p1, @p2)", "ik3", "i1", "k2");
+                _db.Scalar("INSERT INTO image_keyword_chosen_value (image_keyword_id, keyword_possible_value_id, numeric_value) VALUES (@p0, @p1, @p2)", "ik3", "kv3", 4);
                 string _sFile = Path.Combine(_db.Folder, "census.csv");
                 BackgroundWorker _worker = new BackgroundWorker();
                 _worker.WorkerReportsProgress = true;
@@ -251,6 +255,8 @@ namespace TalvoLor.Tests
 
                 _reloaded.DeletePolyVertices(_sDrawingId);
                 Assert.Equal(0, _db.Count("drawing_point"));
+                _reloaded.UpdatePolygon("s1", _sDrawingId, "#FF0000", "#00FF00", false);
+                Assert.False(Convert.ToBoolean(_db.Scalar("SELECT visible FROM drawing")));
                 _reloaded.DeletePoly(_sDrawingId);
                 Assert.Equal(0, _db.Count("drawing"));
             }
@@ -262,13 +268,14 @@ namespace TalvoLor.Tests
             using (TestDatabase _db = new TestDatabase())
             {
                 CalbemexMapViewDataSet _dataSet = new CalbemexMapViewDataSet();
-                string _sDrawingId = _dataSet.UpdatePolyline("s1", "unknown", "#FF0000", true);
+                string _sDrawingId = _dataSet.UpdatePolyline("s1", "unknown", "#FF0000", false);
                 Assert.NotEqual("unknown", _sDrawingId);
+                Assert.False(Convert.ToBoolean(_db.Scalar("SELECT visible FROM drawing")));
 
                 Assert.Equal(_sDrawingId, _dataSet.UpdatePolyline("s1", _sDrawingId, "#0000FF", true));
 
                 Assert.Equal(1, _db.Count("drawing"));
-                Assert.Equal("#0000FF", _db.Scalar("SELECT line_color FROM drawing WHERE drawing_type_id = 1"));
+                Assert.Equal("#0000FF", _db.Scalar("SELECT line_color FROM drawing WHERE drawing_type_id = 1 AND visible = 1"));
             }
         }
 
