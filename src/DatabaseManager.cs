@@ -70,7 +70,7 @@ namespace TalvoLor
                     {
                         _sqlConnection.Open();
                     }
-                    catch(System.Data.SqlServerCe.SqlCeInvalidDatabaseFormatException ex)
+                    catch(System.Data.SqlServerCe.SqlCeInvalidDatabaseFormatException)
                     {
                        // SqlCeInvalidDatabaseFormatException means the file was written by an
                        // older engine format. It is upgraded in place because the same connection
@@ -78,7 +78,7 @@ namespace TalvoLor
                        // whether the result can be used.
                        upgradeCeDatabaseVersion(this.m_sConnectionString);
                     }
-                    catch(System.Data.SqlServerCe.SqlCeException ex)
+                    catch(System.Data.SqlServerCe.SqlCeException)
                     {
                     }
                 }
@@ -146,7 +146,7 @@ namespace TalvoLor
                     _sqlCeEngine.Upgrade(connectionString);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
