@@ -481,7 +481,7 @@ namespace TalvoLor {
         }
 
         public static string GetKeywordPossibleValueId(string keyword, string value) {
-            string locationId = string.Empty;
+            string possibleValueId = string.Empty;
 
             String connString = global::TalvoLor.Properties.Settings.Default.DatabaseConnectionString;
 
@@ -513,12 +513,12 @@ namespace TalvoLor {
                     object returnVal = sqlCommand.ExecuteScalar();
 
                     if (returnVal != null) {
-                        locationId = Convert.ToString(returnVal);
+                        possibleValueId = Convert.ToString(returnVal);
                     }
                 }
 
             }
-            return locationId;
+            return possibleValueId;
         }
 
         public static bool GetImageLastUpdateDateTime(string locationId, string imagePath, out DateTime lastUpdate) {
@@ -709,10 +709,10 @@ namespace TalvoLor {
 
 
         public static bool GetImageLastUpdateDateTime(string locationId, string imagePath, System.Data.SqlServerCe.SqlCeConnection conn, out DateTime lastUpdate) {
-            bool connAccessedLocal = false;
+            bool connCreatedLocally = false;
 
             if (conn == null) {
-                connAccessedLocal = true;
+                connCreatedLocally = true;
                 String connString = global::TalvoLor.Properties.Settings.Default.DatabaseConnectionString;
 
                 conn = new System.Data.SqlServerCe.SqlCeConnection(connString);
@@ -739,7 +739,7 @@ namespace TalvoLor {
                     }
                 }
             } finally {
-                if (connAccessedLocal) {
+                if (connCreatedLocally) {
                     conn.Close();
                     conn.Dispose();
                 }
@@ -805,8 +805,8 @@ namespace TalvoLor {
         /// </summary>
         public void saveDrawingPoint()
         {
-            CalbemexMapViewDataSetTableAdapters.Drawing_PointTableAdapter drawing_PointIdTableAdapter = new TalvoLor.CalbemexMapViewDataSetTableAdapters.Drawing_PointTableAdapter();
-            drawing_PointIdTableAdapter.Update(this.Drawing_Point);
+            CalbemexMapViewDataSetTableAdapters.Drawing_PointTableAdapter drawing_PointTableAdapter = new TalvoLor.CalbemexMapViewDataSetTableAdapters.Drawing_PointTableAdapter();
+            drawing_PointTableAdapter.Update(this.Drawing_Point);
             this.Drawing_Point.AcceptChanges();
         }
 
