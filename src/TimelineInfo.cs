@@ -126,7 +126,7 @@ namespace TalvoLor
             String color = "#000000";
             Boolean useFlash = true;
             string lastLocationPoint = string.Empty;
-            string lastLocation = string.Empty;
+            string lastDate = string.Empty;
             DateTime firstInstanceDt = DateTime.MinValue;
             DateTime lastInstanceDt = DateTime.MinValue;
 
@@ -145,7 +145,7 @@ namespace TalvoLor
                     // 11:30 form one run.
                     if (useFlash == ti.CameraUsedIlluminator &&
                             lastLocationPoint == ti.location &&
-                            lastLocation == ti.instanceDate.ToShortDateString() &&
+                            lastDate == ti.instanceDate.ToShortDateString() &&
                             ti.instanceDate.Subtract(lastInstanceDt).TotalHours < 1)
                     {
                         lastInstanceDt = ti.instanceDate;
@@ -159,7 +159,7 @@ namespace TalvoLor
                         // the next record's gap is measured from here.
                         useFlash = ti.CameraUsedIlluminator;
                         lastLocationPoint = ti.location;
-                        lastLocation = ti.instanceDate.ToShortDateString();
+                        lastDate = ti.instanceDate.ToShortDateString();
                         firstInstanceDt = ti.instanceDate;
                         lastInstanceDt = ti.instanceDate;
                         gpsPointKey = lastLocationPoint + "~" + firstInstanceDt.ToString() + "~" + useFlash.ToString();
